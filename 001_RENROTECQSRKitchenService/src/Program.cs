@@ -1,0 +1,71 @@
+namespace RENROTEC.QSRKitchenService
+{
+	using System;
+	using System.IO;
+	using System.Threading;
+	using System.Reflection;
+	using System.Configuration;
+	using System.ServiceProcess;
+	using log4net;
+	using log4net.Config;
+
+	internal static class Program
+	{
+		private static readonly ILog Log = LogManager.GetLogger("KitchenManager");
+
+		private static void Main()
+		{
+			// CodeBase is a file URI. Stripping "file:\" after GetDirectoryName leaves a local
+			// folder. Logging is configured first so that messages from the folder setup are kept.
+			var fileInfo = new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", string.Empty), "log4net.config"));
+			XmlConfigurator.Configure(fileInfo);
+			CreateQsrPosiLogFolder();
+			ServiceBase.Run(new BackgroundService());
+
+		}
+
+		/// <summary>
+		/// QsrPOSi.xml is copied from the executable folder into Data only when it is absent there,
+		/// so an existing copy is never overwritten. Failures are logged and never thrown, so the
+		/// service still starts.
+		/// </summary>
+		private static void CreateQsrPosiLogFolder()
+		{
+			var basePath = ConfigurationManager.AppSettings["QSRAutomationsPath"];
+			// The setting is joined by plain concatenation, so it must end with a backslash.
+			var dataFilePath = basePath + @"Data\";
+			var logfolderPath = basePath + @"Log\";
+			var xmlFile = "QsrPOSi.xml";
+			var xmlFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + xmlFile;
+			var newXmlFilePath = dataFilePath + xmlFile;
+
+			try
+			{
+				if (!File.Exists(newXmlFilePath))
+				{
+					if (!Directory.Exists(dataFilePath))
+					{
+						Log.Info("Create Directory: " + dataFilePath);
+						Directory.CreateDirectory(dataFilePath);
+						// Each step waits 5 seconds, so a first run can delay ServiceBase.Run by
+						// up to 15 seconds.
+						Thread.Sleep(5000);
+					}
+					Log.Info("Copy QsrPOSi.xml from: " + xmlFilePath + " to: " + dataFilePath);
+					File.Copy(xmlFilePath, newXmlFilePath, true);
+					Thread.Sleep(5000);
+				}
+				if (!Directory.Exists(logfolderPath))
+				{
+					Log.Info("Create Directory: " + logfolderPath);
+					Directory.CreateDirectory(logfolderPath);
+					Thread.Sleep(5000);
+				}
+			}
+			catch (Exception ex)
+			{
+				Log.ErrorFormat("Exception in CreateQsrPosiLogFolder: {0}", ex.Message);
+			}
+		}
+	}
+}
