@@ -181,15 +181,15 @@ namespace RENROTEC.QSRKitchenService
 		/// <summary>
 		/// The label picks both the handler and the body type. The formatter must be set before
 		/// Body is read, because Body is deserialised with it. Unknown labels return
-		/// ResultNotImplemented, which LogResult reports.
+		/// QSRPOSI_STATUS_NOTIMPLEMENTED, which LogResult reports.
 		/// </summary>
 		private static int ProcessMessage(Message message)
 		{
-			var result = API.ResultNotImplemented;
+			var result = API.QSRPOSI_STATUS_NOTIMPLEMENTED;
 
 			switch (GetCommand(message))
 			{
-				case CommandType.NewCheck:
+				case CommandType.CreateCheck:
 					message.Formatter = new XmlMessageFormatter(new[] { typeof(KitchenCheck) });
 					result = KitchenManager.CreateCheck((KitchenCheck)message.Body);
 					break;
@@ -214,7 +214,7 @@ namespace RENROTEC.QSRKitchenService
 					result = KitchenManager.CloseCourse((KitchenCourse)message.Body);
 					break;
 
-				case CommandType.TableOpen:
+				case CommandType.TableOpened:
 					message.Formatter = new XmlMessageFormatter(new[] { typeof(TableOpenParam) });
 					result = KitchenManager.TableOpen((TableOpenParam)message.Body);
 					break;
@@ -226,12 +226,12 @@ namespace RENROTEC.QSRKitchenService
 					break;
 
 
-				case CommandType.TableDirty:
+				case CommandType.TableDirtied:
 					message.Formatter = new XmlMessageFormatter(new[] { typeof(TableDirtyParam) });
 					result = KitchenManager.TableDirty((TableDirtyParam)message.Body);
 					break;
 
-				case CommandType.TableClear:
+				case CommandType.TableCleared:
 					message.Formatter = new XmlMessageFormatter(new[] { typeof(TableClearParam) });
 					result = KitchenManager.TableClear((TableClearParam)message.Body);
 					break;
@@ -264,13 +264,13 @@ namespace RENROTEC.QSRKitchenService
 			try
 			{
 				// The label is matched without regard to case. A null, empty or unknown label
-				// gives Invalid. A numeric label parses to that number even if no member has it,
+				// gives Unknown. A numeric label parses to that number even if no member has it,
 				// and then falls to the default case.
 				return (CommandType)Enum.Parse(typeof(CommandType), message.Label, true);
 			}
 			catch (Exception)
 			{
-				return CommandType.Invalid;
+				return CommandType.Unknown;
 			}
 		}
 
@@ -423,18 +423,18 @@ namespace RENROTEC.QSRKitchenService
 		{
 			switch (result)
 			{
-				case API.ResultSuccess:
+				case API.QSRPOSI_STATUS_SUCCESS:
 					break;
 
-				case API.ResultNetworkFailure:
+				case API.QSRPOSI_STATUS_NETWORKFAILURE:
 					Log.Error("QSR Network Failure");
 					break;
 
-				case API.ResultInvalidArgs:
+				case API.QSRPOSI_STATUS_INVALIDARGS:
 					Log.Error("QSR Invalid Args");
 					break;
 
-				case API.ResultNotImplemented:
+				case API.QSRPOSI_STATUS_NOTIMPLEMENTED:
 					Log.Error("QSR Not Implemented");
 					break;
 

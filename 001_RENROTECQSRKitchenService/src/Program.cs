@@ -15,9 +15,9 @@ namespace RENROTEC.QSRKitchenService
 
 		private static void Main()
 		{
-			// CodeBase is a file URI. Stripping "file:\" after GetDirectoryName leaves a local
-			// folder. Logging is configured first so that messages from the folder setup are kept.
-			var fileInfo = new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", string.Empty), "log4net.config"));
+			// Location is the local path of the executable. Logging is configured first so that
+			// messages from the folder setup are kept.
+			var fileInfo = new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "log4net.config"));
 			XmlConfigurator.Configure(fileInfo);
 			CreateQsrPosiLogFolder();
 			ServiceBase.Run(new BackgroundService());
@@ -32,11 +32,11 @@ namespace RENROTEC.QSRKitchenService
 		private static void CreateQsrPosiLogFolder()
 		{
 			var basePath = ConfigurationManager.AppSettings["QSRAutomationsPath"];
-			// The setting is joined by plain concatenation, so it must end with a backslash.
-			var dataFilePath = basePath + @"Data\";
-			var logfolderPath = basePath + @"Log\";
+			// The setting is joined by plain concatenation, so it must end with a folder separator.
+			var dataFilePath = basePath + "Data" + Path.DirectorySeparatorChar;
+			var logfolderPath = basePath + "Log" + Path.DirectorySeparatorChar;
 			var xmlFile = "QsrPOSi.xml";
-			var xmlFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + xmlFile;
+			var xmlFilePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), xmlFile);
 			var newXmlFilePath = dataFilePath + xmlFile;
 
 			try

@@ -48,12 +48,10 @@ namespace Renrotec.QSRLibrary
             // element. Callers must treat an empty result as "not configured".
             string ipAddress = string.Empty;
             // The config file is looked up beside the assembly, and not in the working directory.
-            // CodeBase is a file URI, so Path.GetDirectoryName folds it to a "file:\..." form and
-            // the prefix is stripped. This depends on the URI form and breaks for UNC or escaped
-            // paths.
+            // Location is the assembly's local path.
             string xmlnetworkfile =
                 Path.Combine(
-                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", string.Empty), "ConnectSmartNetwork.xml");
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ConnectSmartNetwork.xml");
             if (File.Exists(xmlnetworkfile))
             {
                 XmlNodeList xmlnode = null;
@@ -94,8 +92,7 @@ namespace Renrotec.QSRLibrary
             ushort basePort = 0;
             string xmlnetworkfile =
                 Path.Combine(
-                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(
-                    @"file:\", string.Empty), "ConnectSmartNetwork.xml");
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ConnectSmartNetwork.xml");
             if (File.Exists(xmlnetworkfile))
             {
                 XmlNodeList xmlnode = null;
