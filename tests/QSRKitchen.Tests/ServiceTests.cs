@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Renrotec.QSRLibrary.Data;
+using Xunit;
+
+namespace QSRKitchen.Tests
+{
+    /// <summary>
+    /// Jobs 1 and 2: the built service run with the README's commands.
+    /// </summary>
+    public class ServiceTests
+    {
+        private static readonly string Exe = Path.Combine(Kitchen.Root, "001_RENROTECQSRKitchenService", "bin",
+            new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48", "RENROTEC.QSRKitchenService.exe");
+
+        private static Process Run(string fileName, string arguments, string folder)
+        {
+            var start = new ProcessStartInfo(fileName, arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables.Remove("QSRPOSI_JOURNAL");
+            return Process.Start(start);
+        }
+
+        [Fact]
+        public void ServiceStartsForwardsAQueuedMessageAndStopsOnSigterm()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "QSRKitchen.Tests." + Guid.NewGuid().ToString("N"))).FullName;
+            var journal = Path.Combine(folder, "QSRPOSi.journal");
+            var service = Run("mono-service", "--no-daemon -l:QSRKitchenService.lock " + Exe, folder);
+
+            Kitchen.Send("qsrkitchen", "TableOpened", new TableOpenParam { TableNumber = 21, GuestCount = 3 });
+
+            Assert.Contains("SetTableOpened tableNumber=21 guestCount=3", Kitchen.WaitFor("SetTableOpened tableNumber=21", 0, journal));
+            Assert.Equal("InitializeNetwork localIPAddress=127.0.0.1 localPort=33040 kdsPort=32768", Kitchen.Journal(journal)[0]);
+            Assert.True(File.Exists(Path.Combine(folder, "QSRAutomations", "Data", "QsrPOSi.xml")));
+            Assert.True(Directory.Exists(Path.Combine(folder, "QSRAutomations", "Log")));
+
+            Run("kill", "-TERM " + service.Id, folder).WaitForExit();
+            Assert.True(service.WaitForExit(60000));
+            Assert.Contains("CloseNetwork", Kitchen.Journal(journal));
+            var log = File.ReadAllText(Path.Combine(folder, "QSRKitchenService.log"));
+            Assert.Contains("TableOpen Table #21, Guest Count: 3", log);
+            Assert.Contains("Exiting worker thread", log);
+        }
+
+        [Fact]
+        public void InstallutilRunsTheInstallerAndItsUninstall()
+        {
+            // installutil reads an argument that starts with "/" as an option, so the exe is named
+            // relative to its folder.
+            var folder = Path.GetDirectoryName(Exe);
+            foreach (var arguments in new[] { "", "/u " })
+            {
+                var installutil = Run("mono", "/usr/lib/mono/4.5/installutil.exe " + arguments + Path.GetFileName(Exe), folder);
+                var output = installutil.StandardOutput.ReadToEnd();
+                installutil.WaitForExit();
+                Assert.True(installutil.ExitCode == 0, output);
+            }
+        }
+    }
+}
