@@ -25,6 +25,8 @@ namespace QSRKitchen.Tests
             }
             File.Delete(Kitchen.JournalPath);
             manager.Start();
+            // The worker's first ping, its network setup, then the first ping of its loop.
+            Kitchen.WaitFor("PingServer", 3);
         }
 
         public void Dispose()
