@@ -41,14 +41,14 @@ namespace RENROTEC.QSRKitchenService
 
 		public void Stop()
 		{
-			// The network is closed before the loop flag is cleared. The worker then gets up to 30
-			// seconds to finish, and one Receive alone can take 15 of them.
-			ShutdownNetwork();
+			// The loop flag is cleared first. The worker then gets up to 30 seconds to finish, and
+			// one Receive alone can take 15 of them, before the network is closed.
 			Log.Info("Stopping ...");
 			control = false;
 			// Join gives up silently on timeout. Because the thread is a background thread, it
 			// does not keep the process alive.
 			worker.Join(30000);
+			ShutdownNetwork();
 		}
 
 		private static bool InitNetwork()
@@ -70,8 +70,15 @@ namespace RENROTEC.QSRKitchenService
 		{
 			Log.Info("Running inside worker thread ...");
 
-			API.PingServer(30);
-			InitNetwork();
+			try
+			{
+				API.PingServer(30);
+				InitNetwork();
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex);
+			}
 
 			try
 			{
@@ -124,7 +131,7 @@ namespace RENROTEC.QSRKitchenService
 							Thread.Sleep(retry*1000);
 							if (ping_counter >= 5)
 							{
-								Log.InfoFormat("Serving ping failed.  Count = {0}.  Reinitializing network connection ....", ping_counter - 1);
+								Log.InfoFormat("Serving ping failed.  Count = {0}.  Reinitializing network connection ....", ping_counter);
 								ping_counter = 0;
 								ShutdownNetwork();
 								InitNetwork();

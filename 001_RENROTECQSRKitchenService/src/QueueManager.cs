@@ -10,7 +10,7 @@ namespace RENROTEC.QSRKitchenService
 	/// </summary>
 	public class QueueManager
 	{
-		public const string RETRY_QUEUE = "Pending";
+		public const string RETRY_QUEUE = @".\PRIVATE$\Pending";
 
 		private static readonly ILog Log = LogManager.GetLogger("QueueManager");
 		private static QueueManager instance = null;
