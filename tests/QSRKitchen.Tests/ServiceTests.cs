@@ -13,7 +13,7 @@ namespace QSRKitchen.Tests
     /// </summary>
     public class ServiceTests
     {
-        private static readonly string Exe = Path.Combine(Kitchen.Root, "001_RENROTECQSRKitchenService", "bin",
+        private static readonly string Exe = Path.Combine(Kitchen.Root, "RENROTEC.QSRKitchenService", "bin",
             new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48", "RENROTEC.QSRKitchenService.exe");
 
         private static Process Run(string fileName, string arguments, string folder)
