@@ -56,14 +56,13 @@ namespace RENROTEC.QSRKitchenService
 			string addr = ConfigUtility.ReadQsrHostAddress();
 			ushort port = ConfigUtility.ReadQsrHostPort();
 			Log.InfoFormat("InitializeNetwork, Address = {0}, Port = {1}", addr, port);
-			// API returns 0 on success.
-			return API.InitializeNetwork(addr, port, 0x8000) == 0;
+			return API.InitializeNetwork(addr, port, API.QSRPOSI_DEFAULT_KDS_PORT) == API.QSRPOSI_STATUS_SUCCESS;
 		}
 
 		private static bool ShutdownNetwork()
 		{
 			Log.Info("CloseNetwork");
-			return API.CloseNetwork() == 0;
+			return API.CloseNetwork() == API.QSRPOSI_STATUS_SUCCESS;
 		}
 
 		private void WorkerLoop()
@@ -414,7 +413,7 @@ namespace RENROTEC.QSRKitchenService
 		{
 			try
 			{
-				return API.PingServer(30) == 0;
+				return API.PingServer(30) == API.QSRPOSI_STATUS_SUCCESS;
 			}
 			catch (Exception ex)
 			{

@@ -33,7 +33,7 @@ namespace Renrotec.QSRLibrary.Data
         /// Exactly MAX_MODIFIERS ints inline. The array must have length 3 or be null before
         /// marshalling, or the call will fail or truncate.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = API.MAX_MODIFIERS)]
         public Int32[] ModifierIds;
         public Int32 VDPRoutingMask;
         public Int32 VideoRoutingMask;
