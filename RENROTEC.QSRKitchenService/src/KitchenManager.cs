@@ -3,7 +3,6 @@ namespace RENROTEC.QSRKitchenService
 	using System;
 	using System.Threading;
 	using System.Diagnostics;
-	using System.Globalization;
 	using System.Collections;
 	using System.Configuration;
 	using Renrotec.QSRLibrary;
@@ -12,8 +11,6 @@ namespace RENROTEC.QSRKitchenService
 	using System.Messaging;
 
 	using log4net;
-
-	using TimeSpan = System.TimeSpan;
 
 	/// <summary>
 	/// Takes one command message at a time from the input queue and forwards it to the kitchen
@@ -285,7 +282,7 @@ namespace RENROTEC.QSRKitchenService
 
 			if (kc == null)
 			{
-				throw new ArgumentNullException("CreateCheck Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("CreateCheck Parameter");
 			}
 
 			Log.InfoFormat("CreateCheck # {0} for Table {1}", kc.CheckInfo.CheckNumber, kc.CheckInfo.TableNumber);
@@ -296,7 +293,7 @@ namespace RENROTEC.QSRKitchenService
 		{
 			if (kc == null)
 			{
-				throw new ArgumentNullException("Create Course Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("Create Course Parameter");
 			}
 
 			Log.InfoFormat("CreateCourse # {0} for Check: {1} - Table {2} - Customer {3}", kc.CourseInfo.CourseNumber, kc.CheckNumber, kc.CheckInfo.TableNumber, kc.CheckInfo.CustomerName);
@@ -321,7 +318,7 @@ namespace RENROTEC.QSRKitchenService
 		{
 			if (ki == null)
 			{
-				throw new ArgumentNullException("AddItem Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("AddItem Parameter");
 			}
 
 			// An ItemId of zero is only logged as a warning. The item is still sent.
@@ -341,7 +338,7 @@ namespace RENROTEC.QSRKitchenService
 		{
 			if (kc == null)
 			{
-				throw new ArgumentNullException("CloseCheck Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("CloseCheck Parameter");
 			}
 
 			Log.InfoFormat("CloseCheck #{0}", kc.CheckInfo.CheckNumber);
@@ -354,7 +351,7 @@ namespace RENROTEC.QSRKitchenService
 		{
 			if (ki == null)
 			{
-				throw new ArgumentNullException("CancelItem Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("CancelItem Parameter");
 			}
 
 			if (ki.ItemInfo.ItemId == 0)
@@ -455,7 +452,7 @@ namespace RENROTEC.QSRKitchenService
 
 			if (kc == null)
 			{
-				throw new ArgumentNullException("TotalCheck Parameter".ToString(CultureInfo.InvariantCulture));
+				throw new ArgumentNullException("TotalCheck Parameter");
 			}
 
 			Log.InfoFormat("TotalCheck # {0} for Table {1}", kc.CheckInfo.CheckNumber, kc.CheckInfo.TableNumber);

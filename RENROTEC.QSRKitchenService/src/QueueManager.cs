@@ -88,7 +88,7 @@ namespace RENROTEC.QSRKitchenService
 				if (!MessageQueue.Exists(name))
 				{
 					Log.InfoFormat("Creating message queue.  Name = {0}", name);
-					queue = MessageQueue.Create(name);
+					MessageQueue.Create(name);
 				}
 				Log.InfoFormat("Opening message queue.  Name = {0}", name);
 				queue = new MessageQueue(name, mode);

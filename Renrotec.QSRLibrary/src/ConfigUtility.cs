@@ -74,8 +74,6 @@ namespace Renrotec.QSRLibrary
                 {
                     Log.Error(ex);
                 }
-
-                thisDocument = null;
             }
             return ipAddress;
 
@@ -116,7 +114,6 @@ namespace Renrotec.QSRLibrary
                 {
                     Log.Error(ex);
                 }
-                thisDocument = null;
             }
             return basePort;
         }

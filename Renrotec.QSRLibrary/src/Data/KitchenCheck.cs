@@ -64,7 +64,7 @@ namespace Renrotec.QSRLibrary.Data
         {
             // The clone is shallow. CheckInfo is a struct, so it is copied by value, but its
             // strings are shared references, which is harmless because strings are immutable.
-            return this.MemberwiseClone() as KitchenCheck;
+            return this.MemberwiseClone();
         }
 
         #endregion

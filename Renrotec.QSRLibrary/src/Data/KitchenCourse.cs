@@ -65,7 +65,7 @@ namespace Renrotec.QSRLibrary.Data
         {
             // The clone is shallow. The struct fields are copied by value, so the clone is fully
             // independent.
-            return this.MemberwiseClone() as KitchenCourse;
+            return this.MemberwiseClone();
 
         }
 

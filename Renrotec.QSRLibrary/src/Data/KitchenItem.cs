@@ -67,7 +67,7 @@ namespace Renrotec.QSRLibrary.Data
         {
             // The clone is shallow. ItemInfo is copied, but its ModifierIds array is shared with
             // the original.
-            return this.MemberwiseClone() as KitchenItem;
+            return this.MemberwiseClone();
 
         }
 
