@@ -18,7 +18,7 @@ namespace RENROTEC.QSRKitchenService
 	/// </summary>
 	public class KitchenManager
 	{
-		private bool control = true;
+		private bool running = true;
 		private Thread worker = null;
 		private static readonly ILog Log = LogManager.GetLogger("KitchenManager");
 
@@ -41,7 +41,7 @@ namespace RENROTEC.QSRKitchenService
 			// The loop flag is cleared first. The worker then gets up to 30 seconds to finish, and
 			// one Receive alone can take 15 of them, before the network is closed.
 			Log.Info("Stopping ...");
-			control = false;
+			running = false;
 			// Join gives up silently on timeout. Because the thread is a background thread, it
 			// does not keep the process alive.
 			worker.Join(30000);
@@ -78,10 +78,10 @@ namespace RENROTEC.QSRKitchenService
 
 			try
 			{
-				MessageQueue service = QueueManager.Instance.GetInputQueue();
+				MessageQueue inputQueue = QueueManager.Instance.GetInputQueue();
 
 				int ping_counter = 0;
-				int retry;
+				int retryInterval;
 				try
 				{
 					// This is the wait in seconds between failed pings. A missing value gives 10
@@ -90,23 +90,23 @@ namespace RENROTEC.QSRKitchenService
 					string timeValue = ConfigurationManager.AppSettings["ConnectionRetryIntervalInSeconds"];
 					if (!string.IsNullOrEmpty(timeValue))
 					{
-						retry = Convert.ToInt32(timeValue);
+						retryInterval = Convert.ToInt32(timeValue);
 					}
 					else
 					{
-						retry = 10;
-						Log.WarnFormat("Value was not found for Application Setting: ConnectionRetryIntervalInSeconds, used default: {0} seconds", retry);
+						retryInterval = 10;
+						Log.WarnFormat("Value was not found for Application Setting: ConnectionRetryIntervalInSeconds, used default: {0} seconds", retryInterval);
 					}
 				}
 				catch(Exception ex)
 				{
-					retry = 10;
+					retryInterval = 10;
 					Log.ErrorFormat("Get ConnectionRetryIntervalInSeconds in Application Setting throws Exception = {0}", ex);
 				}
 
 				// The flag is checked only between iterations, so Stop takes effect after the
 				// current Receive or sleep.
-				while (control)
+				while (running)
 				{
 					try
 					{
@@ -116,7 +116,7 @@ namespace RENROTEC.QSRKitchenService
 							// which is handled below as normal. The message has already left the
 							// queue when it is processed, so a failed command is logged and never
 							// retried.
-							LogResult(ProcessMessage(service.Receive(TimeSpan.FromSeconds(15))));
+							LogResult(ProcessMessage(inputQueue.Receive(TimeSpan.FromSeconds(15))));
 						}
 						else
 						{
@@ -124,7 +124,7 @@ namespace RENROTEC.QSRKitchenService
 							// failures since the last reconnect. With the default of 10 seconds, a
 							// reconnect comes after at least 50 seconds of sleeping.
 							ping_counter++;
-							Thread.Sleep(retry*1000);
+							Thread.Sleep(retryInterval*1000);
 							if (ping_counter >= 5)
 							{
 								Log.InfoFormat("Serving ping failed.  Count = {0}.  Reinitializing network connection ....", ping_counter);
