@@ -5,7 +5,7 @@ using Xunit;
 namespace QSRKitchen.Tests
 {
     /// <summary>
-    /// Job 11: the rules of the message data types.
+    /// The rules of the message data types.
     /// </summary>
     public class DataTypeTests
     {

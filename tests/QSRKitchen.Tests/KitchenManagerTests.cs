@@ -41,7 +41,7 @@ namespace QSRKitchen.Tests
     }
 
     /// <summary>
-    /// Jobs 3 to 8: commands from the queue reach the kitchen library.
+    /// Commands from the queue reach the kitchen library.
     /// </summary>
     [Collection("Kitchen")]
     public class KitchenManagerTests

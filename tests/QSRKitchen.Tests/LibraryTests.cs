@@ -8,7 +8,7 @@ using Xunit;
 namespace QSRKitchen.Tests
 {
     /// <summary>
-    /// Jobs 9 and 10: API's string helpers and ConfigUtility. In the worker's collection, since
+    /// API's string helpers and ConfigUtility. In the worker's collection, since
     /// they share its journal and its ConnectSmartNetwork.xml.
     /// </summary>
     [Collection("Kitchen")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace QSRKitchen.Tests
 {
     /// <summary>
-    /// Jobs 1 and 2: the built service run with the README's commands.
+    /// The built service run with the README's commands.
     /// </summary>
     public class ServiceTests
     {
